@@ -530,20 +530,21 @@ public class MissionAI : MonoBehaviour
                             GameManager.Instance.FadeOut(1);
                         }, 2);
 
+                        int stage = StageCount;
                         DelayedCall(() => {
                             Machine1Cams[1].SetActive(true);
                             Machine1Cams[0].SetActive(false);
                             float MaxHeight = -2.15f;
                             ActivateMachineControls(1);
                             GameManager.Instance.FadeIn(1);
-                            // StageCount is read when the delayed block runs four seconds later,
-                            // after the increment below. So stage 3 sees 4 and uses -2.15, stage 5
-                            // sees 6 and uses -2.15, and the -4.1 height is never selected.
-                            if (StageCount == 5)
+                            // The block runs four seconds later, after the increment below, so it
+                            // reads the stage as it was when Stage was called: stage 3 uses -2.15,
+                            // stage 5 uses -2.4 and stage 7 uses -4.1.
+                            if (stage == 5)
                             {
                                 MaxHeight = -2.4f;
                             }
-                            if (StageCount == 7)
+                            if (stage == 7)
                             {
                                 MaxHeight = -4.1f;
                             }
