@@ -378,11 +378,14 @@ public class MissionAI : MonoBehaviour
                 StageCount++;
                 break;
             // Stage 0 places one cage per call. After the last cage, StageCount is increased
-            // inside the delayed block, so calls made during that second still place cages and
-            // index past the array.
+            // inside the delayed block, so calls made during that second do nothing.
             case Mission.Mission4:
                 if (StageCount == 0)
                 {
+                    if (SteelCageNumber == SteelCages.Length)
+                    {
+                        break;
+                    }
                     HandAnimation.SetActive(false);
                     SteelCages[SteelCageNumber].SetActive(true);
                     SteelCageNumber++;

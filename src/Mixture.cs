@@ -94,6 +94,8 @@ public class Mixture : MonoBehaviour
     public void off()
     {
         on = false;
+        // Kills On's tweens, so their callback can't turn the drum on after this.
+        body3.transform.DOKill();
         // Turning off also sends the body back toward maxBody.
         StateBody = 0;
         body3.transform.DOLocalRotate(new Vector3(0, 90, 90), 1).SetEase(Ease.Linear);

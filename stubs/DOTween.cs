@@ -20,6 +20,7 @@ namespace DG.Tweening
     /// </summary>
     public class Tween
     {
+        internal readonly object target;
         private readonly Func<Vector3> getter;
         private readonly Action<Vector3> setter;
         private readonly Vector3 end;
@@ -32,8 +33,9 @@ namespace DG.Tweening
         private Vector3? start;
         private Vector3 change;
 
-        internal Tween(Func<Vector3> getter, Action<Vector3> setter, Vector3 end, float duration, bool rotation)
+        internal Tween(object target, Func<Vector3> getter, Action<Vector3> setter, Vector3 end, float duration, bool rotation)
         {
+            this.target = target;
             this.getter = getter;
             this.setter = setter;
             this.end = end;
@@ -114,6 +116,11 @@ namespace DG.Tweening
             runner.tweens.Add(tween);
         }
 
+        internal static int Kill(object target)
+        {
+            return runner == null ? 0 : runner.tweens.RemoveAll(tween => tween.target == target);
+        }
+
         void Update()
         {
             foreach (Tween tween in tweens.ToArray())
@@ -128,24 +135,32 @@ namespace DG.Tweening
 
     public static class ShortcutExtensions
     {
+        /// <summary>
+        /// Stops the target's tweens where they are, without their OnComplete; returns how many.
+        /// </summary>
+        public static int DOKill(this Component target)
+        {
+            return TweenRunner.Kill(target);
+        }
+
         public static Tween DOLocalMove(this Transform target, Vector3 endValue, float duration)
         {
-            return new Tween(() => target.localPosition, v => target.localPosition = v, endValue, duration, false);
+            return new Tween(target, () => target.localPosition, v => target.localPosition = v, endValue, duration, false);
         }
 
         public static Tween DOLocalMoveY(this Transform target, float endValue, float duration)
         {
-            return new Tween(() => new Vector3(0, target.localPosition.y, 0), v => target.localPosition = new Vector3(target.localPosition.x, v.y, target.localPosition.z), new Vector3(0, endValue, 0), duration, false);
+            return new Tween(target, () => new Vector3(0, target.localPosition.y, 0), v => target.localPosition = new Vector3(target.localPosition.x, v.y, target.localPosition.z), new Vector3(0, endValue, 0), duration, false);
         }
 
         public static Tween DOScaleY(this Transform target, float endValue, float duration)
         {
-            return new Tween(() => new Vector3(0, target.localScale.y, 0), v => target.localScale = new Vector3(target.localScale.x, v.y, target.localScale.z), new Vector3(0, endValue, 0), duration, false);
+            return new Tween(target, () => new Vector3(0, target.localScale.y, 0), v => target.localScale = new Vector3(target.localScale.x, v.y, target.localScale.z), new Vector3(0, endValue, 0), duration, false);
         }
 
         public static Tween DOLocalRotate(this Transform target, Vector3 endValue, float duration)
         {
-            return new Tween(() => target.localEulerAngles, v => target.localEulerAngles = v, endValue, duration, true);
+            return new Tween(target, () => target.localEulerAngles, v => target.localEulerAngles = v, endValue, duration, true);
         }
 
         /// <summary>
@@ -153,12 +168,12 @@ namespace DG.Tweening
         /// </summary>
         public static Tween DORotate(this Transform target, Vector3 endValue, float duration)
         {
-            return new Tween(() => target.rotation.eulerAngles, v => target.rotation = new Quaternion { eulerAngles = v }, endValue, duration, true);
+            return new Tween(target, () => target.rotation.eulerAngles, v => target.rotation = new Quaternion { eulerAngles = v }, endValue, duration, true);
         }
 
         public static Tween DOFade(this CanvasGroup target, float endValue, float duration)
         {
-            return new Tween(() => new Vector3(target.alpha, 0, 0), v => target.alpha = v.x, new Vector3(endValue, 0, 0), duration, false);
+            return new Tween(target, () => new Vector3(target.alpha, 0, 0), v => target.alpha = v.x, new Vector3(endValue, 0, 0), duration, false);
         }
     }
 }

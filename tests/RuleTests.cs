@@ -36,6 +36,12 @@ public class RuleTests
         Assert.InRange(mixer.body.localEulerAngles.z, 319.5f, 320.5f);
         Assert.Equal(51, mixer.particle.maxParticles);
         Assert.False(mixer.on || mixer.unloadbtn.gameObject.activeSelf);
+
+        mixer.On();
+        Engine.Run(0.5f);
+        mixer.off();
+        Engine.Run(1);
+        Assert.False(mixer.on || mixer.unloadbtn.gameObject.activeSelf);
     }
 
     [Fact]
