@@ -607,15 +607,15 @@ public class MissionAI : MonoBehaviour
 
     /// <summary>
     /// The parameter is 1-based; values above the array length do nothing. Entry 0 is never turned
-    /// off here. Every other entry except the chosen one is disabled, so with name 1 only entry 0
+    /// off here. Every other entry except the chosen one is disabled, so with number 1 only entry 0
     /// stays on.
     /// </summary>
-    public void ActivateMachineControls(int name)
+    public void ActivateMachineControls(int controlNumber)
     {
-        if (name <= MachineControls.Length)
+        if (controlNumber <= MachineControls.Length)
         {
-            MachineControls[name - 1].SetActive(true);
-            if (name == 1)
+            MachineControls[controlNumber - 1].SetActive(true);
+            if (controlNumber == 1)
             {
                 for (int i = 1; i < MachineControls.Length; i++)
                 {
@@ -626,7 +626,7 @@ public class MissionAI : MonoBehaviour
             {
                 for (int i = 1; i < MachineControls.Length; i++)
                 {
-                    if (i != (name - 1))
+                    if (i != (controlNumber - 1))
                     {
                         MachineControls[i].SetActive(false);
                     }
